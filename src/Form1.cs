@@ -452,6 +452,7 @@ namespace Map__text
             this.trackBar1.Name = "trackBar1";
             this.trackBar1.Size = new System.Drawing.Size(278, 42);
             this.trackBar1.TabIndex = 5;
+            this.trackBar1.ValueChanged += new System.EventHandler(this.trackBar1_ValueChanged);
             // 
             // label1
             // 
@@ -728,6 +729,7 @@ namespace Map__text
             trackBar1.Minimum = MainMap.MinZoom * 100;
             trackBar1.Maximum = MainMap.MaxZoom * 100;
             trackBar1.TickFrequency = 100;
+            trackBar1.Value = (int)(MainMap.Zoom * 100);
 
             #region overlayer添加
 
@@ -773,6 +775,7 @@ namespace Map__text
             GMapMarkerRect
      CurentRectMarker = new GMapMarkerRect(marker1.Position);
             CurentRectMarker.ToolTip = new GMapToolTip(CurentRectMarker);
+            CurentRectMarker.InnerMarker = marker1;
             objects.Markers.Add(marker1);
             objects.Markers.Add(CurentRectMarker);
             MainMap.Position = marker1.Position;
@@ -1095,6 +1098,7 @@ namespace Map__text
                 GMapMarker marker = new GMarkerGoogle(MainMap.Position, GMarkerGoogleType.red);
                 marker.IsHitTestVisible = false;
                 overlay.Markers.Add(marker);
+                MainMap.Overlays.Add(overlay);
             }
             catch (Exception ex)
             {
@@ -1518,6 +1522,13 @@ namespace Map__text
                 StreamWriter sw = new StreamWriter(fs);
                 int linenum = 0;
                 sw.Write("点名      纬度         经度     \r\n");
+                if (currentPolygon != null)
+                {
+                    for (int i = 0; i < currentPolygon.Points.Count; i++)
+                    {
+                        sw.Write((i + 1).ToString() + "号点 " + currentPolygon.Points[i].Lat + " " + currentPolygon.Points[i].Lng + " " + "\r\n");
+                    }
+                }
                 sw.Flush();
                 sw.Close();
                 fs.Close();
@@ -1777,6 +1788,7 @@ namespace Map__text
             objects.Markers.Remove(currentmapmarker);
             routes.Routes.Remove(currentRoute);
             polygons.Polygons.Remove(currentPolygon);
+            polyOverlay.Polygons.Remove(currentPolygon);
         }
 
         /// <summary>

@@ -55,17 +55,19 @@ namespace Map_text.Tests
 
         public GMapControl Map => Get<GMapControl>("MainMap");
         public GMapOverlay Objects => Get<GMapOverlay>("objects");
+        public GMapOverlay Routes => Get<GMapOverlay>("routes");
+        public GMapOverlay PolyOverlay => Get<GMapOverlay>("polyOverlay");
         public int CentreX => Map.Width / 2;
         public int CentreY => Map.Height / 2;
 
-        public T Get<T>(string field) => (T)typeof(Form1).GetField(field, Hidden).GetValue(Form);
+        public T Get<T>(string field) => Field<T>(Form, field);
 
         public string Text(string field) => Get<Control>(field).Text;
 
         /// <summary>PerformClick on a button or menu item of Form1's.</summary>
         public void Click(string field)
         {
-            object item = typeof(Form1).GetField(field, Hidden).GetValue(Form);
+            object item = Get<object>(field);
             item.GetType().GetMethod("PerformClick").Invoke(item, null);
         }
 
@@ -82,6 +84,21 @@ namespace Map_text.Tests
             if (item != null) Click(item);
         }
 
+        /// <summary>Picks points (x, y offsets from the centre) for 测距 and presses it; returns its message.</summary>
+        public List<string> Line(params int[] offsets) => Shape("将当前标记作为测距起点ToolStripMenuItem", "button10", offsets);
+
+        /// <summary>Picks points (x, y offsets from the centre) for 添加多边形 and presses it; returns its message.</summary>
+        public List<string> Polygon(params int[] offsets) => Shape("将当前标记作为多边形点ToolStripMenuItem", "添加多边形", offsets);
+
+        List<string> Shape(string item, string button, int[] offsets)
+        {
+            for (int i = 0; i < offsets.Length; i += 2) Pick(CentreX + offsets[i], CentreY + offsets[i + 1], item);
+            return Answer(() => Click(button));
+        }
+
+        /// <summary>Moves the mouse, no button pressed, to an offset from the centre.</summary>
+        public void Hover(int dx, int dy) => Mouse("MouseMove", CentreX + dx, CentreY + dy, MouseButtons.None);
+
         /// <summary>
         /// Does the action while a timer answers the modal dialogs it opens: a file dialog gets the
         /// next of the file names (in Folder), a message box is read and closed. Returns the messages.
@@ -96,15 +113,21 @@ namespace Map_text.Tests
                 {
                     foreach (var modal in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                     {
-                        var dialog = modal.GetType().GetField("owner", Hidden)?.GetValue(modal);
-                        if (dialog is FileDialog)
+                        try
                         {
+                            var dialog = Field<object>(modal, "owner") as FileDialog;
+                            if (dialog == null)
+                            {
+                                messages.Add(Field<string>(modal, "msgbox_text"));
+                                modal.Close();
+                                continue;
+                            }
                             Field<ComboBox>(dialog, "fileNameComboBox").Text = Path.Combine(Folder, next.Dequeue());
                             Field<Button>(dialog, "openSaveButton").PerformClick();
                         }
-                        else
+                        catch (Exception error)
                         {
-                            messages.Add(Field<string>(modal, "msgbox_text"));
+                            messages.Add(error.ToString());
                             modal.Close();
                         }
                     }
@@ -115,13 +138,22 @@ namespace Map_text.Tests
             return messages;
         }
 
-        static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, Hidden).GetValue(owner);
-
-        /// <summary>Lets the window handle what is queued for it, for about the given time.</summary>
-        public void Pump(int milliseconds = 100)
+        /// <summary>A field of the object's own class or of a class it derives from.</summary>
+        static T Field<T>(object owner, string name)
         {
-            var until = DateTime.Now.AddMilliseconds(milliseconds);
-            do { Application.DoEvents(); Thread.Sleep(5); } while (DateTime.Now < until);
+            for (var type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                var field = type.GetField(name, Hidden);
+                if (field != null) return (T)field.GetValue(owner);
+            }
+            throw new MissingFieldException(owner.GetType().Name, name);
+        }
+
+        /// <summary>Lets the window handle what is queued for it: until the condition holds (10 s at most), else 100 ms.</summary>
+        public void Pump(Func<bool> until = null)
+        {
+            var end = DateTime.Now.AddMilliseconds(until == null ? 100 : 10000);
+            do { Application.DoEvents(); Thread.Sleep(5); } while (DateTime.Now < end && !(until?.Invoke() ?? false));
         }
 
         public void Dispose()
