@@ -39,6 +39,18 @@ namespace Map_text.Tests
 
         static string Row(int number, PointLatLng p) => number + "号点 " + p.Lat + " " + p.Lng + " \r\n";
 
+        /// <summary>Double-clicks a marker and hovers it, then measures a line and draws a polygon and hovers both.</summary>
+        static GMapMarker HoverMarkerLineAndPolygon(Window w)
+        {
+            w.Pick(w.CentreX - 200, w.CentreY + 100);
+            var marker = w.Objects.Markers.Last();
+            w.Hover(-200, 90);
+            w.Line(-100, 0, 100, 0);
+            w.Polygon(-50, -50, 50, -50, 0, 50);
+            w.Hover(0, 0);
+            return marker;
+        }
+
         [Fact]
         public void StartShowsTheMapAtWuhanWithTheWelcomeMarker()
         {
@@ -266,12 +278,7 @@ namespace Map_text.Tests
         {
             Window.Run(w =>
             {
-                w.Pick(w.CentreX - 200, w.CentreY + 100);
-                var marked = w.Objects.Markers.Last();
-                w.Hover(-200, 90);
-                w.Line(-100, 0, 100, 0);
-                w.Polygon(-50, -50, 50, -50, 0, 50);
-                w.Hover(0, 0);
+                var marked = HoverMarkerLineAndPolygon(w);
                 var line = w.Routes.Routes.Single().Points;
                 var polygon = w.PolyOverlay.Polygons.Single().Points;
                 var items = new[] { "导出所有标记点坐标", "导出所有多边形", "导出所有测距直线", "导出当前多边形", "导出当前点" };
@@ -293,12 +300,7 @@ namespace Map_text.Tests
         {
             Window.Run(w =>
             {
-                w.Pick(w.CentreX - 200, w.CentreY + 100);
-                var marker = w.Objects.Markers.Last();
-                w.Hover(-200, 90);
-                w.Line(-100, 0, 100, 0);
-                w.Polygon(-50, -50, 50, -50, 0, 50);
-                w.Hover(0, 0);
+                var marker = HoverMarkerLineAndPolygon(w);
                 w.Click("删除ToolStripMenuItem");
                 Assert.DoesNotContain(marker, w.Objects.Markers);
                 Assert.Empty(w.Routes.Routes);
