@@ -23,6 +23,8 @@ namespace Map_text.Tests
 
         static Window()
         {
+            // Mono's file dialog falls back to the desktop when the folder it remembers is gone, and stops on a notice if that is missing too.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
             var ui = new Thread(() => { foreach (var work in Work.GetConsumingEnumerable()) work(); }) { IsBackground = true };
             ui.SetApartmentState(ApartmentState.STA);
             ui.Start();
