@@ -949,7 +949,8 @@ namespace Map__text
             // currentMarker joins objects.Markers only here, on a click. Until the first click it
             // is not drawn.
             GMarkerGoogle maarker = currentMarker;
-            objects.Markers.Add(maarker);
+            if (!objects.Markers.Contains(maarker))
+                objects.Markers.Add(maarker);
             MainMap.Overlays.Add(overlay);
             currentMarker.ToolTipText = pt.Lat.ToString() + " " + pt.Lng.ToString();
 
@@ -1214,8 +1215,9 @@ namespace Map__text
             points.Clear();
         }
         /// <summary>
-        /// Shoelace formula, treating latitude and longitude as flat x/y in degrees. Unit square
-        /// (0,0),(0,1),(1,1),(1,0) gives 2/2 = 1 square degree, about 1.24e10 m².
+        /// Shoelace formula, treating latitude and longitude as flat x/y in degrees, with longitude
+        /// degrees scaled by the cosine of the points' mean latitude. Unit square
+        /// (0,0),(0,1),(1,1),(1,0) gives about 1 square degree, about 1.24e10 m².
         /// </summary>
         public double area_of_polygon(List<PointLatLng> point)
         {
@@ -1228,6 +1230,7 @@ namespace Map__text
             the_area = point[0].Lat * (point[pt_num - 1].Lng - point[1].Lng);
             for (int i = 1; i < pt_num; i++)
                 the_area += point[i].Lat * (point[i - 1].Lng - point[(i + 1) % pt_num].Lng);
+            the_area *= Math.Cos(System.Linq.Enumerable.Average(point, p => p.Lat) * Math.PI / 180);//经度一度的长度随纬度缩短
             // The sign depends on winding order (clockwise or not), so only the magnitude is kept.
             if (the_area < 0)
             {
@@ -1241,8 +1244,9 @@ namespace Map__text
             }
         }
         /// <summary>
-        /// Sums straight-line steps between consecutive points in degrees, then scales.
-        /// (0,0)→(0,1)→(1,1) is 2 degrees, about 222643 m. Zero or one point gives 0.
+        /// Sums straight-line steps between consecutive points in degrees, longitude scaled by the
+        /// cosine of the step's mean latitude, then scales. (0,0)→(0,1)→(1,1) is 2 degrees, about
+        /// 222643 m. Zero or one point gives 0.
         /// </summary>
         public double distance_Measure(List<PointLatLng> point)    //测距
         {
@@ -1251,7 +1255,8 @@ namespace Map__text
             pt_num = point.Count;      //确定点的整体数量
             for (int i = 0; i < (pt_num - 1); i++)
             {
-                distance = distance + Math.Sqrt((point[i].Lat - point[i + 1].Lat) * (point[i].Lat - point[i + 1].Lat) + (point[i].Lng - point[i + 1].Lng) * (point[i].Lng - point[i + 1].Lng));//勾股定理求出相邻两点的距离
+                double lng = (point[i].Lng - point[i + 1].Lng) * Math.Cos((point[i].Lat + point[i + 1].Lat) * Math.PI / 360);
+                distance = distance + Math.Sqrt((point[i].Lat - point[i + 1].Lat) * (point[i].Lat - point[i + 1].Lat) + lng * lng);//勾股定理求出相邻两点的距离
             }
             return distance * 111321.37574886; //这样得到是经纬度的距离，需要变换成实际距离米，通过比较不同位置经纬度，发现精确度约为小数点后八位，由此变换得到距离
         }
@@ -1569,7 +1574,7 @@ namespace Map__text
         {
             FileDialog dialog = new OpenFileDialog();
             dialog.CheckPathExists = true;
-            dialog.CheckFileExists = false;//如果为false则检测未有文件后缀名是否是gpx
+            dialog.CheckFileExists = true;//如果为false则检测未有文件后缀名是否是gpx
             dialog.AddExtension = true;
             dialog.DefaultExt = "gpx";
             dialog.ValidateNames = true;
@@ -1684,8 +1689,8 @@ namespace Map__text
                         }
                         else
                             tooltiptexttemp = tooltiptexttemp ?? "";
-                        // The block is split on each of \r and \n separately. Each piece is parsed
-                        // and turned into its own route.
+                        // The block is split on each of \r and \n separately. Every piece's tuples
+                        // join the one route of the block.
                         foreach (string i in match1.Groups[1].Value.ToString().Trim().Split(Environment.NewLine.ToCharArray())) //坐标数据转换
                         {
                             // Tuples are split on single spaces only. Empty pieces are skipped.
@@ -1700,26 +1705,24 @@ namespace Map__text
 
                                 }
                             }
-                            // One route is made per text line of the coordinates block. A block
-                            // written on one line yields one route.
-                            GMapRoute gr = new GMapRoute(points, string.Empty);
-                           gr.Stroke = new Pen(Color.FromArgb(144, Color.Red));    //导入路径颜色
-                             gr.Stroke.Width = 5.0f;//导入路径宽度
-                             gr.Name = tooltiptexttemp;
-                             gr.Stroke.DashStyle=DashStyle.Solid;//路径的线型为实线
-                             gr.IsHitTestVisible = true;
-                           routes.Routes.Add(gr);
-                            points.Clear();
-                            tooltiptexttemp = "";
                         }
+                        // One route is made per coordinates block.
+                        GMapRoute gr = new GMapRoute(points, string.Empty);
+                        gr.Stroke = new Pen(Color.FromArgb(144, Color.Red));    //导入路径颜色
+                        gr.Stroke.Width = 5.0f;//导入路径宽度
+                        gr.Name = tooltiptexttemp;
+                        gr.Stroke.DashStyle=DashStyle.Solid;//路径的线型为实线
+                        gr.IsHitTestVisible = true;
+                        routes.Routes.Add(gr);
+                        points.Clear();
+                        tooltiptexttemp = "";
                     }
                 }
             }
         }
         /// <summary>
         /// Turns each LinearRing placemark into unnamed polygons. Every coordinates block in the
-        /// placemark is read, inner rings included, and each line of a block becomes a separate
-        /// polygon.
+        /// placemark is read, inner rings included, and each block becomes a separate polygon.
         /// </summary>
         public void regkmlpolygon(string kmltext)
         {
@@ -1763,17 +1766,17 @@ namespace Map__text
 
                                 }
                             }
-                            GMapPolygon gr = new GMapPolygon(points,string.Empty);
-                            gr.Stroke = new Pen(Color.FromArgb(144, Color.Red));    //导入路径颜色
-
-                            gr.Stroke.Width = 5.0f;//导入路径宽度
-                            gr.Stroke.DashStyle = DashStyle.Solid;//路径的线型为实线
-                            gr.IsHitTestVisible = true;
-                            // Imported polygons go into `polygons`, not polyOverlay, and are not
-                            // added to PolyPoints, so the polygon export leaves them out.
-                            polygons.Polygons.Add(gr);
-                            points.Clear();
                         }
+                        GMapPolygon gr = new GMapPolygon(points,string.Empty);
+                        gr.Stroke = new Pen(Color.FromArgb(144, Color.Red));    //导入路径颜色
+
+                        gr.Stroke.Width = 5.0f;//导入路径宽度
+                        gr.Stroke.DashStyle = DashStyle.Solid;//路径的线型为实线
+                        gr.IsHitTestVisible = true;
+                        // Imported polygons go into `polygons`, not polyOverlay, and are not
+                        // added to PolyPoints, so the polygon export leaves them out.
+                        polygons.Polygons.Add(gr);
+                        points.Clear();
                     }
                 }
             }

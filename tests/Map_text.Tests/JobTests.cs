@@ -148,13 +148,16 @@ namespace Map_text.Tests
             Window.Run(w =>
             {
                 int x = w.CentreX + 50, y = w.CentreY + 50;
-                w.Mouse("MouseDown", x, y);
-                w.Mouse("MouseUp", x, y);
-                w.Mouse("MouseClick", x, y);
+                foreach (int at in new[] { x + 30, x })
+                {
+                    w.Mouse("MouseDown", at, y);
+                    w.Mouse("MouseUp", at, y);
+                    w.Mouse("MouseClick", at, y);
+                }
                 var point = w.Map.FromLocalToLatLng(x, y);
                 var arrow = w.Get<GMapMarker>("currentMarker");
                 Assert.Equal(point, arrow.Position);
-                Assert.Contains(arrow, w.Objects.Markers);
+                Assert.Single(w.Objects.Markers, arrow);
                 Assert.Equal(point.Lat + " " + point.Lng, arrow.ToolTipText);
             });
         }
@@ -385,10 +388,10 @@ namespace Map_text.Tests
             {
                 File.WriteAllText(Path.Combine(w.Folder, "a.kml"), "<kml><Document>\n" +
                     "<Placemark><name>站点</name><description>说明</description><Point><coordinates>114.30,30.59,0</coordinates></Point></Placemark>\n" +
-                    "<Placemark><name>线路</name><LineString><coordinates>114.30,30.59,0 114.40,30.50,0</coordinates></LineString></Placemark>\n" +
-                    "<Placemark><Polygon><outerBoundaryIs><LinearRing><coordinates>114.3,30.5,0 114.4,30.5,0 114.4,30.6,0 114.3,30.5,0</coordinates></LinearRing></outerBoundaryIs></Polygon></Placemark>\n" +
+                    "<Placemark><name>线路</name><LineString><coordinates>\r\n  114.30,30.59,0\r\n  114.40,30.50,0\r\n</coordinates></LineString></Placemark>\n" +
+                    "<Placemark><Polygon><outerBoundaryIs><LinearRing><coordinates>\n114.3,30.5,0\n114.4,30.5,0\n114.4,30.6,0\n114.3,30.5,0\n</coordinates></LinearRing></outerBoundaryIs></Polygon></Placemark>\n" +
                     "</Document></kml>");
-                w.Answer(() => w.Click("button3"), "a.kml");
+                Assert.Contains("missing.kml", Assert.Single(w.Answer(() => w.Click("button3"), "missing.kml", "a.kml")));
                 var pin = w.Objects.Markers.Last();
                 Assert.Equal(new PointLatLng(30.59, 114.30), pin.Position);
                 Assert.Equal("站点" + Environment.NewLine + "说明", pin.ToolTipText);

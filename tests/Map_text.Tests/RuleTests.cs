@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -18,11 +19,12 @@ namespace Map_text.Tests
             Window.Run(w =>
             {
                 Assert.Equal(new[] { "面积0平方米\n0亩" }, w.Polygon(-50, -50, 50, -50));
-                var square = new List<PointLatLng> { P(0, 0), P(0, 1), P(1, 1), P(1, 0) };
-                Assert.Equal(12392448698.62015, w.Form.area_of_polygon(square), 3);
+                // A degree of longitude at latitude φ is cos φ of one at the equator.
+                var square = new List<PointLatLng> { P(30, 0), P(30, 1), P(31, 1), P(31, 0) };
+                Assert.Equal(12392448698.62015 * Math.Cos(30.5 * Math.PI / 180), w.Form.area_of_polygon(square), 1e-3);
                 square.Reverse();
-                Assert.Equal(12392448698.62015, w.Form.area_of_polygon(square), 3);
-                Assert.Equal(2 * 111321.37574886, w.Form.distance_Measure(new List<PointLatLng> { P(0, 0), P(0, 1), P(1, 1) }), 6);
+                Assert.Equal(12392448698.62015 * Math.Cos(30.5 * Math.PI / 180), w.Form.area_of_polygon(square), 1e-3);
+                Assert.Equal(111321.37574886 * (Math.Cos(Math.PI / 6) + 1), w.Form.distance_Measure(new List<PointLatLng> { P(30, 0), P(30, 1), P(31, 1) }), 1e-6);
             });
         }
 

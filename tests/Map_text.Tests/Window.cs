@@ -125,7 +125,8 @@ namespace Map_text.Tests
                                 continue;
                             }
                             Field<ComboBox>(dialog, "fileNameComboBox").Text = Path.Combine(Folder, next.Dequeue());
-                            Field<Button>(dialog, "openSaveButton").PerformClick();
+                            // Clicked after this tick, so that a notice the dialog raises meets the next one.
+                            modal.BeginInvoke((Action)Field<Button>(dialog, "openSaveButton").PerformClick);
                         }
                         catch (Exception error)
                         {
