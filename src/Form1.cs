@@ -9,6 +9,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Map_text.CustomMarkers;
@@ -744,7 +745,6 @@ namespace Map__text
             #endregion
 
             #region 默认在中心显示一个可操作的标记，和一个固定的标记
-            var overlay = new GMapOverlay("myOverlay1");
             currentMarker = new GMarkerGoogle(MainMap.Position, GMarkerGoogleType.arrow);
             currentMarker.ToolTipText = currentMarker.Position.Lat.ToString() + " " + currentMarker.Position.Lng.ToString();
             GeoCoderStatusCode status;
@@ -753,7 +753,7 @@ namespace Map__text
             PointLatLng? pos = GMapProviders.GoogleMap.GetPoint("武汉", out status);
             if (pos != null && status == GeoCoderStatusCode.G_GEO_SUCCESS)
             {
-                currentMarker.Position = (PointLatLng)pos;
+                currentMarker.Position = pos.Value;
                 GMapMarker marker = new GMarkerGoogle(pos.Value, GMarkerGoogleType.green_small);
                 marker.ToolTipMode = MarkerTooltipMode.Always;
                 marker.ToolTipText = "欢迎来到!";
@@ -785,9 +785,8 @@ namespace Map__text
         //当前标记去除鼠标选定焦点
         private void MainMap_OnMarkerLeave(GMapMarker item)
         {
-            if (item is GMapMarker&item!=null)
+            if (item != null)
             {
-                GMapMarker item2 = (item as GMapMarker);
                 System.Diagnostics.Debug.WriteLine("OnMarkerLeave: " + item.Position);
             }
         }
@@ -948,9 +947,8 @@ namespace Map__text
             var pt = MainMap.FromLocalToLatLng(e.X, e.Y);
             // currentMarker joins objects.Markers only here, on a click. Until the first click it
             // is not drawn.
-            GMarkerGoogle maarker = currentMarker;
-            if (!objects.Markers.Contains(maarker))
-                objects.Markers.Add(maarker);
+            if (!objects.Markers.Contains(currentMarker))
+                objects.Markers.Add(currentMarker);
             MainMap.Overlays.Add(overlay);
             currentMarker.ToolTipText = pt.Lat.ToString() + " " + pt.Lng.ToString();
 
@@ -1226,11 +1224,11 @@ namespace Map__text
             pt_num = point.Count;
             // Fewer than three points enclose nothing, so the result is 0.
             if (pt_num < 3)
-                return (0.0f);
+                return 0.0;
             the_area = point[0].Lat * (point[pt_num - 1].Lng - point[1].Lng);
             for (int i = 1; i < pt_num; i++)
                 the_area += point[i].Lat * (point[i - 1].Lng - point[(i + 1) % pt_num].Lng);
-            the_area *= Math.Cos(System.Linq.Enumerable.Average(point, p => p.Lat) * Math.PI / 180);//经度一度的长度随纬度缩短
+            the_area *= Math.Cos(point.Average(p => p.Lat) * Math.PI / 180);//经度一度的长度随纬度缩短
             // The sign depends on winding order (clockwise or not), so only the magnitude is kept.
             if (the_area < 0)
             {
@@ -1250,7 +1248,7 @@ namespace Map__text
         /// </summary>
         public double distance_Measure(List<PointLatLng> point)    //测距
         {
-            double distance = 0.0f;
+            double distance = 0.0;
             int pt_num;
             pt_num = point.Count;      //确定点的整体数量
             for (int i = 0; i < (pt_num - 1); i++)
@@ -1321,34 +1319,24 @@ namespace Map__text
         // 生成测距线
         private void button10_Click(object sender, EventArgs e)
         {
-            RoutingProvider rp = MainMap.MapProvider as RoutingProvider;
-            if (rp == null)
-            {
-                rp = GMapProviders.GoogleMap;
-            }
-            
             // Draws the picked points as a red polyline, shows its length, then moves the points
             // into LinePoints and clears the scratch list.
-            GMapRoute r = new GMapRoute(points,"myroute");
-            if (r != null)
+            GMapRoute route = new GMapRoute(points, "myroute");
+            route.IsHitTestVisible = true;
+            route.Stroke.Width = 5;
+            route.Stroke.Color = Color.Red;
+            routes.Routes.Add(route);
+            MainMap.ZoomAndCenterRoute(route);
+            double distance = distance_Measure(points);
+            MessageBox.Show("距离"+distance.ToString()+"米");
+            for (int i = 0; i < points.Count; i++)//存储当前点，之后导出直线坐标
             {
-                GMapRoute route = new GMapRoute(r.Points, r.Name);
-                route.IsHitTestVisible = true;
-                route.Stroke.Width = 5;
-                route.Stroke.Color = Color.Red;
-                routes.Routes.Add(route);
-                MainMap.ZoomAndCenterRoute(route);
-                double distance = distance_Measure(points);
-                MessageBox.Show("距离"+distance.ToString()+"米");
-                for (int i = 0; i < points.Count; i++)//存储当前点，之后导出直线坐标
-                {
-                    LinePoints.Add(points[i]);
-                }
-                // A (0,0) entry closes each line in LinePoints. The export prints a divider for
-                // it.
-                LinePoints.Add(LineSpilt);
-                points.Clear();
+                LinePoints.Add(points[i]);
             }
+            // A (0,0) entry closes each line in LinePoints. The export prints a divider for
+            // it.
+            LinePoints.Add(LineSpilt);
+            points.Clear();
         }
         //刷新地图
         private void button9_Click(object sender, EventArgs e)
@@ -1525,7 +1513,6 @@ namespace Map__text
             {
                 FileStream fs = new FileStream(dlg.FileName, FileMode.Create);
                 StreamWriter sw = new StreamWriter(fs);
-                int linenum = 0;
                 sw.Write("点名      纬度         经度     \r\n");
                 if (currentPolygon != null)
                 {
@@ -1608,7 +1595,7 @@ namespace Map__text
             Regex pointregex = new Regex("<Point>(.*?)</Point>", RegexOptions.Singleline);
             foreach (Match match in placemarkregexresult)
             {
-                pointplacemarktxt = match.Groups[1].Value.ToString();
+                pointplacemarktxt = match.Groups[1].Value;
                 MatchCollection pointregexresult = pointregex.Matches(pointplacemarktxt);
                 if (pointregexresult.Count != 0)
                 {
@@ -1623,13 +1610,13 @@ namespace Map__text
                     // With no name, the tooltip text is the literal word "null".
                     if (nameregexresult.Count != 0)
                     {
-                        tooltiptexttemp = nameregexresult[0].Groups[1].Value.ToString();
+                        tooltiptexttemp = nameregexresult[0].Groups[1].Value;
                     }
                     else
                         tooltiptexttemp = "null";
                     if (describeregexresult.Count != 0)
                     {
-                        tooltiptexttemp = (tooltiptexttemp + System.Environment.NewLine + describeregexresult[0].Groups[1].Value.ToString());
+                        tooltiptexttemp = (tooltiptexttemp + System.Environment.NewLine + describeregexresult[0].Groups[1].Value);
                     }
                     else
                         tooltiptexttemp = tooltiptexttemp ?? "";
@@ -1655,7 +1642,6 @@ namespace Map__text
             tooltiptexttemp = "";
             // Empties `points`, including anything regkmlpoint just added.
             points.Clear();
-            int h = 0;
             int g = 0;
             int n = 1;//计算结点个数
             string linestringplacemarktxt;
@@ -1664,7 +1650,7 @@ namespace Map__text
             Regex lineregex = new Regex("<LineString>(.*?)</LineString>", RegexOptions.Singleline);
             foreach (Match match in placemarklineregexresult)
             {
-                linestringplacemarktxt = match.Groups[1].Value.ToString();
+                linestringplacemarktxt = match.Groups[1].Value;
                 MatchCollection lineregexresult = lineregex.Matches(linestringplacemarktxt);
                 if (lineregexresult.Count != 0)
                 {
@@ -1679,25 +1665,25 @@ namespace Map__text
                     { 
                         if (nameregexresult.Count != 0)
                         {
-                            tooltiptexttemp = nameregexresult[0].Groups[1].Value.ToString();
+                            tooltiptexttemp = nameregexresult[0].Groups[1].Value;
                         }
                         else
                             tooltiptexttemp = "null";
                         if (describeregexresult.Count != 0)
                         {
-                            tooltiptexttemp= (tooltiptexttemp + System.Environment.NewLine + describeregexresult[0].Groups[1].Value.ToString());
+                            tooltiptexttemp= (tooltiptexttemp + System.Environment.NewLine + describeregexresult[0].Groups[1].Value);
                         }
                         else
                             tooltiptexttemp = tooltiptexttemp ?? "";
                         // The block is split on each of \r and \n separately. Every piece's tuples
                         // join the one route of the block.
-                        foreach (string i in match1.Groups[1].Value.ToString().Trim().Split(Environment.NewLine.ToCharArray())) //坐标数据转换
+                        foreach (string i in match1.Groups[1].Value.Trim().Split(Environment.NewLine.ToCharArray())) //坐标数据转换
                         {
                             // Tuples are split on single spaces only. Empty pieces are skipped.
                             string[] s = i.Split(' ');
                             for (g = 0; g < s.Length; g++)
                             {
-                                if (s[g].ToString() != "")
+                                if (s[g] != "")
                                 {
                                     string[] temp = s[g].Split(',');
                                     points.Add(new PointLatLng(Convert.ToDouble(temp[1]), Convert.ToDouble(temp[0])));//纬度，经度存储     添加结点
@@ -1728,7 +1714,6 @@ namespace Map__text
         {
            
             points.Clear();
-            int h = 0;
             int g = 0;
             int n = 1;//计算结点个数
             string linestringplacemarktxt;
@@ -1737,7 +1722,7 @@ namespace Map__text
             Regex lineregex = new Regex("<LinearRing>(.*?)</LinearRing>", RegexOptions.Singleline);
             foreach (Match match in placemarklineregexresult)
             {
-                linestringplacemarktxt = match.Groups[1].Value.ToString();
+                linestringplacemarktxt = match.Groups[1].Value;
                 MatchCollection lineregexresult = lineregex.Matches(linestringplacemarktxt);
                 if (lineregexresult.Count != 0)
                 {
@@ -1753,12 +1738,12 @@ namespace Map__text
                         }
                         else
                             n = n + 1;
-                        foreach (string i in match1.Groups[1].Value.ToString().Trim().Split(Environment.NewLine.ToCharArray())) //坐标数据转换
+                        foreach (string i in match1.Groups[1].Value.Trim().Split(Environment.NewLine.ToCharArray())) //坐标数据转换
                         {
                             string[] s = i.Split(' ');
                             for (g = 0; g < s.Length; g++)
                             {
-                                if (s[g].ToString() != "")
+                                if (s[g] != "")
                                 {
                                     string[] temp = s[g].Split(',');
                                     points.Add(new PointLatLng(Convert.ToDouble(temp[1]), Convert.ToDouble(temp[0])));//纬度，经度存储     添加结点
