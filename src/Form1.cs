@@ -772,8 +772,7 @@ namespace Map__text
             GMapMarker marker1 = new GMarkerGoogle(new PointLatLng(lat, lng), GMarkerGoogleType.blue_small);
             // This local hides the field of the same name, so the field CurentRectMarker is left
             // unchanged here.
-            GMapMarkerRect
-     CurentRectMarker = new GMapMarkerRect(marker1.Position);
+            GMapMarkerRect CurentRectMarker = new GMapMarkerRect(marker1.Position);
             CurentRectMarker.ToolTip = new GMapToolTip(CurentRectMarker);
             CurentRectMarker.InnerMarker = marker1;
             objects.Markers.Add(marker1);
@@ -1042,9 +1041,7 @@ namespace Map__text
                 if (item is GMapMarkerRect)
                 // 如果标记是矩形标记
                 {
-                    GMapMarkerRect
-     rc = item as GMapMarkerRect
-    ;
+                    GMapMarkerRect rc = item as GMapMarkerRect;
 
                     GeoCoderStatusCode status;
                     // Reverse geocoding is a network call on each left click. The tooltip changes
