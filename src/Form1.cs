@@ -94,7 +94,7 @@ namespace Map__text
         /// Set on marker enter and never reset on leave, so once a rect marker has been hovered it
         /// stays the drag target for MainMap_MouseMove.
         /// </summary>
-        private GMapMarkerRect CurentRectMarker = null;
+        private GMapMarkerRect CurrentRectMarker = null;
         string mobileGpsLog = string.Empty;
         GMarkerGoogle currentMarker;
         bool isMouseDown = false;
@@ -107,7 +107,7 @@ namespace Map__text
         /// Last double-clicked point. Every context-menu pick uses this, not where the right-click
         /// happened.
         /// </summary>
-        private PointLatLng temp;
+        private PointLatLng pickPoint;
         /// <summary>
         /// Only double-clicked points land here. This list feeds the "all markers" export, and no
         /// clear option in comboBox1 empties it.
@@ -770,13 +770,12 @@ namespace Map__text
         {
             // Adds a blue marker with a rect marker at the same spot, then centres the map on it.
             GMapMarker marker1 = new GMarkerGoogle(new PointLatLng(lat, lng), GMarkerGoogleType.blue_small);
-            // This local hides the field of the same name, so the field CurentRectMarker is left
-            // unchanged here.
-            GMapMarkerRect CurentRectMarker = new GMapMarkerRect(marker1.Position);
-            CurentRectMarker.ToolTip = new GMapToolTip(CurentRectMarker);
-            CurentRectMarker.InnerMarker = marker1;
+            // The field CurrentRectMarker is left unchanged here.
+            GMapMarkerRect rectMarker = new GMapMarkerRect(marker1.Position);
+            rectMarker.ToolTip = new GMapToolTip(rectMarker);
+            rectMarker.InnerMarker = marker1;
             objects.Markers.Add(marker1);
-            objects.Markers.Add(CurentRectMarker);
+            objects.Markers.Add(rectMarker);
             MainMap.Position = marker1.Position;
         }
 
@@ -883,7 +882,7 @@ namespace Map__text
             {
                 GMapMarkerRect rc = item as GMapMarkerRect;
                 rc.Pen.Color = Color.Red;
-                CurentRectMarker = rc;
+                CurrentRectMarker = rc;
                 System.Diagnostics.Debug.WriteLine("OnMarkerEnter: " + item.Position);
             }
             currentmapmarker = item;
@@ -936,7 +935,7 @@ namespace Map__text
             currentPointMarker.ToolTipText = pt.Lat.ToString() + " " + pt.Lng.ToString();
             MarkerPoints.Add(pt);
             
-            temp = pt;
+            pickPoint = pt;
         }
         //在鼠标点击的地方显示当前标记的经纬度
         private void MainMap_MouseShow(object sender,MouseEventArgs e)
@@ -980,7 +979,7 @@ namespace Map__text
             {
                 // Dragging with the left button moves the last hovered rect marker. If none has
                 // been hovered, the map just redraws.
-                if (CurentRectMarker == null)
+                if (CurrentRectMarker == null)
                 // 当前的矩形标记的事件
                 // 当前标记为空，刷新后就跳出方法
                 {
@@ -990,10 +989,10 @@ namespace Map__text
                 // 当前鼠标移动的坐标点
                 var pt = MainMap.FromLocalToLatLng(e.X, e.Y);
                 // 当前矩形标记的标识是否为空
-                if (CurentRectMarker.Tag != null)
+                if (CurrentRectMarker.Tag != null)
                 {
                     // 若不为空，将标记的下标赋给局部变量index
-                    int? index = (int?)CurentRectMarker.Tag;
+                    int? index = (int?)CurrentRectMarker.Tag;
                     //初始化，index为所选标记的索引值，polygon多边形，
 
 
@@ -1015,11 +1014,11 @@ namespace Map__text
                     currentMarker.Position = pt;
                 }
                 // The marker follows the pointer even when it is no longer under it, because
-                // CurentRectMarker persists after leave.
-                CurentRectMarker.Position = pt;
-                if (CurentRectMarker.InnerMarker != null)
+                // CurrentRectMarker persists after leave.
+                CurrentRectMarker.Position = pt;
+                if (CurrentRectMarker.InnerMarker != null)
                 {
-                    CurentRectMarker.InnerMarker.Position = pt;
+                    CurrentRectMarker.InnerMarker.Position = pt;
                 }
                 //地图的can move不能开启，所以手动刷新
                 MainMap.Refresh();
@@ -1110,8 +1109,8 @@ namespace Map__text
             {
                 rp = GMapProviders.GoogleMap;
             }
-            // start and end come from the two context-menu items. Each holds temp as it was when
-            // its item was clicked. If GetRoute returns null, nothing is added.
+            // start and end come from the two context-menu items. Each holds pickPoint as it was
+            // when its item was clicked. If GetRoute returns null, nothing is added.
             MapRoute route = rp.GetRoute(start, end, false, false, (int)MainMap.Zoom);
             if (route != null)
             {
@@ -1133,7 +1132,7 @@ namespace Map__text
         private void 标记导航起始ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             // Takes the last double-clicked point, not the right-click position.
-            start = temp;
+            start = pickPoint;
             var start_ui = new GMarkerGoogle(start, GMarkerGoogleType.green_big_go);
             start_ui.IsHitTestVisible = false;
             top.Markers.Add(start_ui);
@@ -1141,7 +1140,7 @@ namespace Map__text
         //标记导航终点
         private void 标记导航终点ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            end = temp;
+            end = pickPoint;
             var end_ui = new GMarkerGoogle(end, GMarkerGoogleType.yellow_big_pause);
             end_ui.IsHitTestVisible = false;
             top.Markers.Add(end_ui);
@@ -1206,7 +1205,7 @@ namespace Map__text
             }
             // A (0,0) entry closes each polygon in PolyPoints. The export prints a divider line
             // for it.
-            PolyPoints.Add(PolySpilt);
+            PolyPoints.Add(PolySplit);
             points.Clear();
         }
         /// <summary>
@@ -1293,9 +1292,10 @@ namespace Map__text
         // 把标记作为多边形的点
         private void 将当前标记作为多边形点ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // Adds temp to the shared points list used by both the polygon and the distance tools.
+            // Adds pickPoint to the shared points list used by both the polygon and the distance
+            // tools.
             GMapMarker start_ui = new GMarkerGoogle(
-                  temp,
+                  pickPoint,
                   GMarkerGoogleType.pink_pushpin);
             start_ui.IsHitTestVisible = false;
             top.Markers.Add(start_ui);
@@ -1305,7 +1305,7 @@ namespace Map__text
         private void 将当前标记作为测距起点ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             GMapMarker start_ui = new GMarkerGoogle(
-                  temp,
+                  pickPoint,
                   GMarkerGoogleType.blue);
             start_ui.IsHitTestVisible = false;
             top.Markers.Add(start_ui);
@@ -1332,7 +1332,7 @@ namespace Map__text
             }
             // A (0,0) entry closes each line in LinePoints. The export prints a divider for
             // it.
-            LinePoints.Add(LineSpilt);
+            LinePoints.Add(LineSplit);
             points.Clear();
         }
         //刷新地图
@@ -1440,16 +1440,16 @@ namespace Map__text
             }
         }
         /// <summary>
-        /// All button-made polygons, concatenated, each followed by PolySpilt.
+        /// All button-made polygons, concatenated, each followed by PolySplit.
         /// </summary>
         private List<PointLatLng> PolyPoints=new List<PointLatLng>();
-        private PointLatLng PolySpilt=new PointLatLng(0.0,0.0);
+        private PointLatLng PolySplit=new PointLatLng(0.0,0.0);
         private GMapOverlay polyOverlay = new GMapOverlay("polygons");
         /// <summary>
-        /// All measured lines, concatenated, each followed by LineSpilt.
+        /// All measured lines, concatenated, each followed by LineSplit.
         /// </summary>
         private List<PointLatLng> LinePoints = new List<PointLatLng>();
-        private PointLatLng LineSpilt = new PointLatLng(0.0, 0.0);
+        private PointLatLng LineSplit = new PointLatLng(0.0, 0.0);
 
         private void 导出所有测距直线ToolStripMenuItem_Click(object sender, EventArgs e)
         {
@@ -1622,10 +1622,10 @@ namespace Map__text
                         
                         string[] c = match1.Groups[1].Value.Split(',');
                         points.Add(new PointLatLng(Convert.ToDouble(c[1]), Convert.ToDouble(c[0])));
-                        GMarkerGoogle maker = new GMarkerGoogle(new PointLatLng(Convert.ToDouble(c[1]), Convert.ToDouble(c[0])), GMarkerGoogleType.red_pushpin);
-                        maker.ToolTipText = tooltiptexttemp;
+                        GMarkerGoogle marker = new GMarkerGoogle(new PointLatLng(Convert.ToDouble(c[1]), Convert.ToDouble(c[0])), GMarkerGoogleType.red_pushpin);
+                        marker.ToolTipText = tooltiptexttemp;
                         
-                            objects.Markers.Add(maker);
+                            objects.Markers.Add(marker);
                         
                     }
                 }

@@ -138,7 +138,7 @@ namespace Map_text.Tests
                 Assert.Equal(point.Lat + " " + point.Lng, marker.ToolTipText);
                 Assert.Equal("2", w.Text("textBoxMarkerCount"));
                 Assert.Equal(new[] { point }, w.Get<List<PointLatLng>>("MarkerPoints"));
-                Assert.Equal(point, w.Get<PointLatLng>("temp"));
+                Assert.Equal(point, w.Get<PointLatLng>("pickPoint"));
             });
         }
 
