@@ -27,7 +27,7 @@ namespace Map__text
     /// </summary>
     public class Form1 : Form
     {
-        #region UI card ：界面布局，鼠标点击响应；
+        #region UI ：界面布局，鼠标点击响应；
 
         private GMapControl MainMap;
         private TextBox textBoxCacheSize; //缓存地图瓦片数量
